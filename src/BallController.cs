@@ -1,3 +1,4 @@
+using System.Collections;
 using Evvezo.Utils;
 using DG.Tweening;
 using FluffyUnderware.Curvy;

@@ -133,6 +133,12 @@ public class GameOverCtrl : MonoBehaviour
 
     public void OnWatchVideo()
     {
+        if (isWatchVideo)
+        {
+            isWatchVideo = false;
+            Singleton<PlayerDataService>.Instance.AddDiamond(GamePlayDataCtrl.Instance.diamondCount, true);
+            diamondTMP.text = (GamePlayDataCtrl.Instance.diamondCount * 2).ToString();
+        }
     }
 
     public void OnClickLeaderBoard()

@@ -1173,7 +1173,7 @@ public class InfiniteTrack : MonoBehaviour
 
     public void SetVolume(float vol)
     {
-        _volume = 1f;
+        _volume = vol;
     }
     void CheckEndlessModeAnalytic()
     {

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DefaultNamespace
+{
+    public class GlobalData : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evvezo.Data
+{
+    public class NoteData
+    {
+        public float timeAppear;
+    }
+}

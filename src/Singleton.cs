@@ -1,0 +1,24 @@
+namespace Evvezo.Utils
+{
+    public class Singleton<T> where T : class, new()
+    {
+        private static T _instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new T();
+                }
+                return _instance;
+            }
+        }
+
+        public static T instance
+        {
+            get { return Instance; }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace Evvezo.Utils
+{
+    public class SingletonMono<T> : MonoBehaviour where T : MonoBehaviour
+    {
+        private static T _instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = FindObjectOfType<T>();
+                    if (_instance == null)
+                    {
+                        GameObject go = new GameObject(typeof(T).Name);
+                        _instance = go.AddComponent<T>();
+                        DontDestroyOnLoad(go);
+                    }
+                }
+                return _instance;
+            }
+        }
+
+        public static T instance
+        {
+            get { return Instance; }
+        }
+    }
+}

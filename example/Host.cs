@@ -114,9 +114,10 @@ public static class Host
         GameObject target = what == "obstacle" ? NextObstacle() : NextDiamond();
         if (target == null) return "nothing to hit";
         Collider collider = what == "miss" ? target.GetComponentInChildren<BoxCollider>() : target.GetComponent<Collider>();
+        var name = target.name;
         ball.SendMessage("OnTriggerEnter", collider);
         EngineHost.Frame(FrameTime);
-        return "hit " + what + " " + target.name;
+        return "hit " + what + " " + name;
     }
 
     static string Pass()
@@ -124,10 +125,11 @@ public static class Host
         var scan = UnityEngine.Object.FindObjectOfType<BallLastScan>();
         var diamond = NextDiamond();
         var obstacle = NextObstacle();
+        var passed = obstacle != null ? obstacle.name : "nothing";
         if (diamond != null) scan.SendMessage("OnTriggerEnter", diamond.GetComponent<Collider>());
         if (obstacle != null) scan.SendMessage("OnTriggerEnter", obstacle.GetComponent<Collider>());
         EngineHost.Frame(FrameTime);
-        return "passed " + (obstacle != null ? obstacle.name : "nothing");
+        return "passed " + passed;
     }
 
     static string Screen()

@@ -13,6 +13,7 @@ public class MainCameraUICtrl : MonoBehaviour
             return;
         }
         Instance = this;
+        transform.SetParent(null);
         DontDestroyOnLoad(gameObject);
     }
 

@@ -21,6 +21,7 @@ public class MainGameManager : SingletonMono<MainGameManager>
     public void ComeBackMainMenuSceneUnity(ResultGamePlayData result, bool isTutorial)
     {
         resultGamePlayData = result;
+        PlayerDataService.Instance.SavePlayerData();
         OpeneScene("PlayScene", false);
     }
 }

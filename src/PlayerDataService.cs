@@ -216,6 +216,7 @@ public class PlayerDataService : Singleton<PlayerDataService>
     {
         GameData gameData = GetPlayerData().gameData;
         int diamond = Math.Max(0, result.diamond);
+        gameData.totalGamePlay++;
         gameData.totalDiamond += diamond;
         gameData.totalSwitch += result.swicthCount;
         gameData.totalScore += result.score;

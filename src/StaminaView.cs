@@ -10,11 +10,12 @@ public class StaminaView : MonoBehaviour
     [SerializeField] private Text percentText;
     [SerializeField] private BallController ballController;
 
-    public int CurrentPercentShow { get; private set; } = 100;
+    public int CurrentPercentShow { get; private set; }
 
     private void Awake()
     {
         instance = this;
+        SetPercent(100);
     }
 
     public void OnShow()

@@ -1,4 +1,4 @@
-// Stands in for Evvezo's in-house cross-promotion ads: showing them only writes to the log.
+// Stands in for the in-house cross-promotion ads service: showing them only writes to the log.
 using UnityEngine;
 
 namespace Evvezo.CrossPromotion

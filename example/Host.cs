@@ -68,11 +68,12 @@ public static class Host
 
     static string Click(string target, string arg)
     {
-        var parts = target.Split('.');
+        var parts = target.Split('.', '[', ']');
         var type = typeof(GameConst).Assembly.GetType(parts[0]) ?? throw new ArgumentException("no type " + parts[0]);
-        var all = UnityEngine.Object.FindObjectsOfType(type, true);
-        var component = all.FirstOrDefault(c => ((Component)c).gameObject.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no " + parts[0] + " in the scene");
-        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == parts[1]) ?? throw new ArgumentException("no method " + target);
+        var all = UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(c => !((Component)c).gameObject.activeInHierarchy).ToArray();
+        int index = parts.Length > 2 ? int.Parse(parts[1]) : 0;
+        var component = all.ElementAtOrDefault(index) ?? throw new ArgumentException("no " + parts[0] + " in the scene");
+        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == parts[parts.Length - 1]) ?? throw new ArgumentException("no method " + target);
         var parameters = method.GetParameters();
         var values = new object[parameters.Length];
         for (int i = 0; i < parameters.Length; i++)

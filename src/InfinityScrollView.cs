@@ -33,7 +33,7 @@ public class InfinityScrollView : MonoBehaviour
         }
         while (cells.Count < count)
         {
-            GameObject cell = cellPrefab != null ? Instantiate(cellPrefab, content, false) : new GameObject();
+            GameObject cell = cellPrefab != null ? Instantiate(cellPrefab) : new GameObject();
             cell.transform.SetParent(content, false);
             cell.name = "Cell " + cells.Count;
             cells.Add(cell);

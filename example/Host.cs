@@ -60,6 +60,12 @@ public static class Host
             case "net":
                 Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 return "network " + words[1];
+            case "background":
+                EngineHost.ApplicationPause(true);
+                EngineHost.Frame(FrameTime);
+                EngineHost.ApplicationPause(false);
+                EngineHost.Frame(FrameTime);
+                return "back from background";
             case "screen":
                 return Screen();
         }
@@ -73,7 +79,8 @@ public static class Host
         var all = UnityEngine.Object.FindObjectsOfType(type, true).OrderBy(c => !((Component)c).gameObject.activeInHierarchy).ToArray();
         int index = parts.Length > 2 ? int.Parse(parts[1]) : 0;
         var component = all.ElementAtOrDefault(index) ?? throw new ArgumentException("no " + parts[0] + " in the scene");
-        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == parts[parts.Length - 1]) ?? throw new ArgumentException("no method " + target);
+        // A button reaches the game's own methods only, not those inherited from the engine.
+        var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(m => m.Name == parts[parts.Length - 1] && m.DeclaringType.Namespace != typeof(MonoBehaviour).Namespace) ?? throw new ArgumentException("no method " + target);
         var parameters = method.GetParameters();
         var values = new object[parameters.Length];
         for (int i = 0; i < parameters.Length; i++)

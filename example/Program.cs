@@ -7,7 +7,7 @@ public static class Program
     public static void Main(string[] args)
     {
         Host.Start(args.Length > 0 ? args[0] : null);
-        Console.WriteLine("ready: load, wait, press, click, hit, pass, net, screen");
+        Console.WriteLine("ready: load, wait, press, click, hit, pass, net, background, screen");
         string line;
         while ((line = Console.ReadLine()) != null)
         {

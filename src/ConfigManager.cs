@@ -52,6 +52,11 @@ public class ConfigGiftItem
     public int diamondReward;
 }
 
+public class ConfigDailyRewardItem
+{
+    public int diamondReward;
+}
+
 public class ConfigUserLevelItem
 {
     public int level;
@@ -164,6 +169,16 @@ public class ConfigGiftData
     }
 }
 
+public class ConfigDailyRewardData
+{
+    public List<ConfigDailyRewardItem> dailyRewardData;
+
+    public int GetDiamondRewardByDay(int day)
+    {
+        return dailyRewardData[Mathf.Min(day, dailyRewardData.Count - 1)].diamondReward;
+    }
+}
+
 public class ConfigUserLevel
 {
     public List<ConfigUserLevelItem> levelData;
@@ -186,6 +201,7 @@ public class ConfigManager : Singleton<ConfigManager>
     public ConfigRoadData configRoadData = new ConfigRoadData { roadData = Load<ConfigRoadItem>(GameConst.FILE_NAME_LOCAL_CONFIG_ROAD_DATA) };
     public ConfigChallengeData configChallengeData = new ConfigChallengeData { challengeData = Load<ConfigChallengeItem>(GameConst.FILE_NAME_LOCAL_CONFIG_CHALLENGE_DATA) };
     public ConfigGiftData configGiftData = new ConfigGiftData { giftData = Load<ConfigGiftItem>(GameConst.FILE_NAME_LOCAL_CONFIG_GIFT_DATA) };
+    public ConfigDailyRewardData configDailyRewardData = new ConfigDailyRewardData { dailyRewardData = Load<ConfigDailyRewardItem>(GameConst.FILE_NAME_LOCAL_CONFIG_DAILYREWARD) };
     public ConfigUserLevel configUserLevel = new ConfigUserLevel { levelData = Load<ConfigUserLevelItem>(GameConst.FILE_NAME_LOCAL_CONFIG_LEVEL) };
 
     private static List<T> Load<T>(string fileName)

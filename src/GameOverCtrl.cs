@@ -136,8 +136,9 @@ public class GameOverCtrl : MonoBehaviour
         if (isWatchVideo)
         {
             isWatchVideo = false;
-            Singleton<PlayerDataService>.Instance.AddDiamond(GamePlayDataCtrl.Instance.diamondCount, true);
-            diamondTMP.text = (GamePlayDataCtrl.Instance.diamondCount * 2).ToString();
+            int diamond = Math.Max(0, GamePlayDataCtrl.Instance.diamondCount);
+            Singleton<PlayerDataService>.Instance.AddDiamond(diamond, true);
+            diamondTMP.text = (diamond * 2).ToString();
         }
     }
 

@@ -12,6 +12,10 @@ public class GamePlaySceneCtrl : MonoBehaviour
 
     IEnumerator Start()
     {
+        if (HUDSceneCtrl.Instance != null)
+        {
+            HUDSceneCtrl.Instance.gameObject.SetActive(false);
+        }
         yield return null;
         var setting = PlayerDataService.Instance.GetPlayerData().settingPlayerData;
         var notes = Resources.Load<TextAsset>("notes/" + setting.song);

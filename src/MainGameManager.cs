@@ -14,6 +14,7 @@ public class MainGameManager : SingletonMono<MainGameManager>
         SceneManager.LoadScene(sceneName);
         if (HUDSceneCtrl.Instance != null)
         {
+            HUDSceneCtrl.Instance.gameObject.SetActive(true);
             HUDSceneCtrl.Instance.ChangeSceneState(sceneName);
         }
     }
@@ -21,6 +22,14 @@ public class MainGameManager : SingletonMono<MainGameManager>
     public void ComeBackMainMenuSceneUnity(ResultGamePlayData result, bool isTutorial)
     {
         resultGamePlayData = result;
+        // The first run after the tutorial song ends here with no game-over screen to count it;
+        // the tutorial popup's way back was already counted by FinishGameProccess.
+        if (isTutorial && IsShowTutorial)
+        {
+            PlayerDataService.Instance.AddResultTotal(result);
+            PlayerDataService.Instance.AddResultScore(result);
+            PlayerDataService.Instance.AddResultAverageScore(result);
+        }
         PlayerDataService.Instance.SavePlayerData();
         OpeneScene("PlayScene", false);
     }

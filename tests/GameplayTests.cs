@@ -136,7 +136,7 @@ public class GameplayTests : GameTest
         Run("click PauseLayerCtrl.OnResume", "wait 1");
         Assert.True(controller.AbsolutePosition > at + 10);
         Assert.True(MusicPlays);
-        EngineHost.ApplicationPause(false);
+        Run("background");
         Assert.Equal("PauseLayer", Open);
     }
 
@@ -159,7 +159,7 @@ public class GameplayTests : GameTest
         Assert.Equal("TutorialLayer", Open);
         Run("click TutorialLayerCtrl.OnClick");
         Assert.True(MusicPlays);
-        EngineHost.ApplicationPause(false);
+        Run("background");
         Assert.Equal("CannotPause", Open);
 
         Run("pass", "hit obstacle", "wait 4");
@@ -171,6 +171,7 @@ public class GameplayTests : GameTest
         Assert.Equal(1, Player.gameData.totalGamePlay);
         Run("click PopupTutorial.OnClickContinue", "wait 0.1");
         Assert.Equal("PlayScene", Scene);
+        Assert.Equal(1, Player.gameData.totalGamePlay);
     }
 
     [Fact]
@@ -187,8 +188,14 @@ public class GameplayTests : GameTest
 
         Run("wait 3");
         Assert.Equal("", Open);
-        Run("hit obstacle", "wait 0.1");
+        Run("hit diamond", "pass", "hit obstacle", "wait 0.1");
         Assert.Equal("PlayScene", Scene);
+
+        // The run is counted once, so the next start is a returning player's.
+        Host.Start(dataDir);
+        Assert.Equal((1, 5), (Player.gameData.totalGamePlay, Player.gameData.bestScore));
+        Run("load Gameplay", "wait 3");
+        Assert.Equal("", Open);
     }
 
     [Fact]

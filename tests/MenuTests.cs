@@ -61,15 +61,21 @@ public class MenuTests : GameTest
     [Fact]
     public void ComingBackFromARunKeepsItsResultAndShowsTheNewBalance()
     {
-        Player.gameData.totalGamePlay = 1;
+        Player.gameData.totalGamePlay = 2;
         Player.diamond = 5;
-        Run("load PlayScene", "load Gameplay", "wait 3", "hit diamond", "hit diamond", "net off", "hit obstacle", "wait 3");
+        Player.exp = 95;
+        var screen = Run("load PlayScene", "load Gameplay", "wait 3", "screen");
+        Assert.DoesNotContain("lbDiamond", screen);
+        // The run's 10 exp reach level 2: the run's own level-up layer opens, not the HUD's too.
+        screen = Run("hit diamond", "hit diamond", "net off", "hit obstacle", "wait 3", "screen");
+        Assert.Equal("open: GameOver, LevelUpLayer", Open(screen).Trim());
         Run("click GameOverCtrl.OnHome", "wait 3");
-        var screen = Run("screen");
+        screen = Run("screen");
         Assert.StartsWith("scene PlayScene", screen);
         // Two diamonds caught, one taken back by the crash.
         Assert.Equal(1, MainGameManager.Instance.resultGamePlayData.diamond);
         Assert.Contains("lbDiamond: 6", screen);
+        Assert.Contains("RateUsLayer", Open(screen));
     }
 
     [Fact]
@@ -150,9 +156,11 @@ public class MenuTests : GameTest
             Assert.Equal(new[] { "BuyDiamondLayer", "MessageLayer" }, Scenes.OpenLayers());
             Run("click MessageLayerCtrl.OnClose");
         }
+        Assert.Throws<ArgumentException>(() => Run("click BuyDiamondLayerCtrl.SendMessage UnClockSongs"));
         Assert.Equal(50, Player.diamond);
         Assert.False(Player.isPremiumGame);
         Assert.DoesNotContain(true, Player.IapDictionary.Values);
+        Assert.Equal(new[] { 1 }, Player.songList);
     }
 
     [Fact]
@@ -177,6 +185,23 @@ public class MenuTests : GameTest
         Run("load PlayScene", "click HUDSceneCtrl.CheckDailyReward");
         Assert.Equal(shown, Scenes.OpenLayers().Contains("DailyRewardLayer"));
         Assert.Equal(streak, Player.dailyRewardData.currentDailyReward);
+    }
+
+    [Theory]
+    [InlineData(2, 30)]
+    [InlineData(9, 100)]
+    public void ClaimingTheDailyRewardGivesTheStreakDaysDiamondsOnce(int streak, int reward)
+    {
+        Player.dailyRewardData.lastTimeGetReward = DateTime.Now.AddHours(-25).Ticks;
+        Player.dailyRewardData.currentDailyReward = streak;
+        var screen = Run("load PlayScene", "click HUDSceneCtrl.CheckDailyReward", "screen");
+        Assert.Contains("lbCurrentDailyReward: " + reward, screen);
+        Run("click DailyRewardLayerCtrl.Hide");
+        Assert.Equal((reward, streak + 1), (Player.diamond, Player.dailyRewardData.currentDailyReward));
+
+        Host.Start(dataDir);
+        Run("load PlayScene", "click HUDSceneCtrl.CheckDailyReward");
+        Assert.DoesNotContain("DailyRewardLayer", Scenes.OpenLayers());
     }
 
     [Theory]

@@ -1,7 +1,6 @@
-// Stands in for the game's purchase server: it keeps the player's purchase record in its own store (PlayerPrefs key "ApiBuyDiamond").
+// Stands in for the game's purchase server: it keeps each device's purchase record in its own memory, for as long as the program runs.
 using System.Collections.Generic;
 using Evvezo.Utils;
-using Newtonsoft.Json;
 using UnityEngine;
 
 public class ApiBuyDiamond
@@ -12,7 +11,8 @@ public class ApiBuyDiamond
         UpdateIap
     }
 
-    private const string STORE_KEY = "ApiBuyDiamond";
+    // The device is known by its data folder.
+    private readonly Dictionary<string, Dictionary<string, bool>> records = new Dictionary<string, Dictionary<string, bool>>();
 
     public static ApiBuyDiamond Instance { get; } = new ApiBuyDiamond();
 
@@ -21,16 +21,18 @@ public class ApiBuyDiamond
         PlayerDataModel playerData = Singleton<PlayerDataService>.Instance.GetPlayerData();
         if (type == TypeIap.UpdateIap)
         {
-            PlayerPrefs.SetString(STORE_KEY, JsonConvert.SerializeObject(playerData.IapDictionary));
-            PlayerPrefs.Save();
+            records[Application.persistentDataPath] = new Dictionary<string, bool>(playerData.IapDictionary);
             return;
         }
-        Dictionary<string, bool> record = JsonConvert.DeserializeObject<Dictionary<string, bool>>(PlayerPrefs.GetString(STORE_KEY, "{}"));
-        foreach (KeyValuePair<string, bool> purchase in record)
+        Dictionary<string, bool> record;
+        if (records.TryGetValue(Application.persistentDataPath, out record))
         {
-            if (purchase.Value)
+            foreach (KeyValuePair<string, bool> purchase in record)
             {
-                playerData.IapDictionary[purchase.Key] = true;
+                if (purchase.Value)
+                {
+                    playerData.IapDictionary[purchase.Key] = true;
+                }
             }
         }
         Singleton<PlayerDataService>.Instance.SavePlayerData();

@@ -5,9 +5,7 @@ using UnityEngine;
 
 public enum ANALYTIC_MODULE
 {
-    ALL,
-    FIREBASE,
-    APPSFLYER
+    ALL
 }
 
 public static class AnalyticKey

@@ -16,11 +16,6 @@ namespace ObserverPattern
             observers.Add(observer);
         }
 
-        public void Detach(IObserver observer)
-        {
-            observers.Remove(observer);
-        }
-
         public void Notify()
         {
             foreach (IObserver observer in observers)

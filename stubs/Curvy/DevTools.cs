@@ -1,7 +1,6 @@
 // Stand-in for FluffyUnderware DevTools (Curvy's helper library): RandomSign, TimeMeasure and inspector attributes.
 using System;
 using System.Diagnostics;
-using System.Linq;
 
 namespace FluffyUnderware.DevTools
 {
@@ -12,16 +11,11 @@ namespace FluffyUnderware.DevTools
 
     public class TimeMeasure
     {
-        readonly long[] ticks;
         readonly Stopwatch watch = new Stopwatch();
-        int next, count;
 
         public TimeMeasure(int samples = 1)
         {
-            ticks = new long[Math.Max(samples, 1)];
         }
-
-        public double AverageMS => count == 0 ? 0 : ticks.Take(count).Average() * 1000.0 / Stopwatch.Frequency;
 
         public void Start()
         {
@@ -31,9 +25,6 @@ namespace FluffyUnderware.DevTools
         public void Stop()
         {
             watch.Stop();
-            ticks[next] = watch.ElapsedTicks;
-            next = (next + 1) % ticks.Length;
-            count = Math.Min(count + 1, ticks.Length);
         }
     }
 
@@ -45,11 +36,8 @@ namespace FluffyUnderware.DevTools
     [AttributeUsage(AttributeTargets.Field)]
     public class MinAttribute : Attribute
     {
-        public readonly float MinValue;
-
         public MinAttribute(float minValue, string label = "", string tooltip = "")
         {
-            MinValue = minValue;
         }
     }
 }

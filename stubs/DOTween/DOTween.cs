@@ -39,13 +39,6 @@ namespace DG.Tweening
 
         public static Sequence Sequence() => Add(new Sequence());
 
-        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
-            => Add(new Tweener(null, duration, () =>
-            {
-                float from = getter();
-                return p => setter(from + (endValue - from) * p);
-            }));
-
         public static int Kill(object target, bool complete = false)
         {
             int count = 0;
@@ -58,16 +51,6 @@ namespace DG.Tweening
                 }
             }
             return count;
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            var all = tweens.ToArray();
-            foreach (var t in all)
-            {
-                t.Kill(complete);
-            }
-            return all.Length;
         }
     }
 
@@ -151,12 +134,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t.playing = false;
-            return t;
-        }
-
         public static bool IsPlaying(this Tween t) => t.active && t.playing;
 
         public static void Kill(this Tween t, bool complete = false)
@@ -189,13 +166,6 @@ namespace DG.Tweening
         static Vector3 Snap(Vector3 v, bool snap) => snap ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v;
 
         static float S(float v, bool snap) => snap ? MathF.Round(v) : v;
-
-        public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-            => Make(t, duration, () =>
-            {
-                Vector3 from = t.position;
-                return p => t.position = L(from, endValue, p, snapping);
-            });
 
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
             => Make(t, duration, () =>
@@ -255,13 +225,6 @@ namespace DG.Tweening
             {
                 Quaternion from = t.rotation, to = Quaternion.Euler(endValue);
                 return p => t.rotation = Quaternion.SlerpUnclamped(from, to, p);
-            });
-
-        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration)
-            => Make(t, duration, () =>
-            {
-                Quaternion from = t.localRotation, to = Quaternion.Euler(endValue);
-                return p => t.localRotation = Quaternion.SlerpUnclamped(from, to, p);
             });
 
         public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1, int vibrato = 10,

@@ -107,8 +107,6 @@ namespace DG.Tweening
 
         public Sequence Join(Tween t) => Add(lastAt, t, null);
 
-        public Sequence Insert(float atPosition, Tween t) => Add(atPosition, t, null);
-
         public Sequence AppendCallback(TweenCallback callback) => Add(duration, null, callback);
 
         public Sequence AppendInterval(float interval)

@@ -49,16 +49,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return shared; }
-            set
-            {
-                shared = value;
-                ownsMaterial = false;
-            }
-        }
-
         // Like Unity, the first read gives this renderer its own copy of the shared material.
         public Material material
         {
@@ -134,9 +124,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? (int)v : 0;
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetTrigger(string name) => parameters[name] = true;
         public void Rebind() => playStart = Time.now;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
@@ -170,8 +157,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -223,19 +208,14 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
     }
 
     public class CanvasGroup : Behaviour
@@ -252,6 +232,5 @@ namespace UnityEngine
     public class RectTransform : Component
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition { get; set; }
     }
 }

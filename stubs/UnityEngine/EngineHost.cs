@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -86,11 +85,7 @@ namespace UnityEngine
         public static void Frame(float dt = 1f / 30)
         {
             Time.Advance(dt);
-            if (pendingScene != null && pendingOp != null && !pendingOp.allowSceneActivation)
-            {
-                pendingOp.progress = 0.9f;
-            }
-            else if (pendingScene != null)
+            if (pendingScene != null)
             {
                 LoadPending();
                 FlushDestroys();
@@ -109,7 +104,6 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             RunInvokes();
-            CallAll(list, "LateUpdate");
             CallAll(list, "OnGUI");
             FlushDestroys();
         }
@@ -258,8 +252,7 @@ namespace UnityEngine
             c.wait = y;
             c.frame = Time.frameCount + 1;
             if (y is WaitForSeconds w) c.until = Time.now + w.seconds;
-            else if (y is WaitForSecondsRealtime r) c.until = Time.real + r.waitTime;
-            else if (y is IEnumerator e && !(y is CustomYieldInstruction)) c.wait = StartCoroutine(c.owner, e);
+            else if (y is IEnumerator e) c.wait = StartCoroutine(c.owner, e);
         }
 
         static bool Ready(Coroutine c)
@@ -269,10 +262,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.now >= c.until;
-                case WaitForSecondsRealtime _:
-                    return Time.real >= c.until;
-                case CustomYieldInstruction y:
-                    return !y.keepWaiting;
                 case Coroutine child:
                     return child.done;
                 case AsyncOperation op:
@@ -467,8 +456,6 @@ namespace UnityEngine
             {
                 case Object o:
                     return map.TryGetValue(o, out object m) ? m : o;
-                case UnityEventBase _:
-                    return Activator.CreateInstance(type, true);
                 case Array a when a.Rank == 1:
                     Array b = Array.CreateInstance(type.GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++)

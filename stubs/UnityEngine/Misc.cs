@@ -8,14 +8,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double now, real;
+        internal static double now;
 
         public static float time => (float)now;
-        public static float realtimeSinceStartup => (float)real;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -24,12 +22,11 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             now += deltaTime;
-            real += dt;
         }
 
         internal static void Reset()
         {
-            now = real = 0;
+            now = 0;
             deltaTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
@@ -41,9 +38,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.Out.WriteLine(message);
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     }
 
     public static class Screen
@@ -57,15 +51,6 @@ namespace UnityEngine
         NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
     }
 
     public static class Application
@@ -83,14 +68,9 @@ namespace UnityEngine
             }
         }
 
-        public static string dataPath => AppContext.BaseDirectory;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static int targetFrameRate { get; set; } = -1;
         public static bool quitRequested { get; private set; }
         public static void Quit() => quitRequested = true;
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
 
         internal static void ResetState()
         {
@@ -104,7 +84,6 @@ namespace UnityEngine
         sealed class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -127,20 +106,12 @@ namespace UnityEngine
         internal static void Forget() => store = null;
 
         public static int GetInt(string key, int defaultValue = 0) => S.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.Floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
 
         public static void SetInt(string key, int value)
         {
             DeleteKey(key);
             S.Ints[key] = value;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            S.Floats[key] = value;
         }
 
         public static void SetString(string key, string value)
@@ -152,15 +123,7 @@ namespace UnityEngine
         public static void DeleteKey(string key)
         {
             S.Ints.Remove(key);
-            S.Floats.Remove(key);
             S.Strings.Remove(key);
-        }
-
-        // Clears memory and the saved file, so a later re-read starts empty too.
-        public static void DeleteAll()
-        {
-            store = new Store();
-            if (File.Exists(FilePath)) File.Delete(FilePath);
         }
 
         public static void Save()
@@ -279,31 +242,10 @@ namespace UnityEngine
         public readonly string header = header;
     }
 
-    public class TooltipAttribute(string tooltip) : PropertyAttribute
-    {
-        public readonly string tooltip = tooltip;
-    }
-
-    public class SpaceAttribute(float height = 8f) : PropertyAttribute
-    {
-        public readonly float height = height;
-    }
-
-    public class RangeAttribute(float min, float max) : PropertyAttribute
-    {
-        public readonly float min = min, max = max;
-    }
-
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu(string itemName) : Attribute
     {
         public readonly string menuItem = itemName;
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent(Type requiredComponent, Type requiredComponent2 = null, Type requiredComponent3 = null) : Attribute
-    {
-        internal readonly Type[] types = { requiredComponent, requiredComponent2, requiredComponent3 };
     }
 }
 

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
 
         public static void Destroy(Object obj, float t = 0f) => EngineHost.ScheduleDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -91,10 +90,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                Array.ForEach(r.types, t => { if (t != null && GetComponent(t) is null) AddComponent(t); });
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
@@ -194,13 +189,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.routine == routine);
         public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(c => c == routine);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(c => ReferenceEquals(c.owner, this));
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, 0f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
-        public void CancelInvoke(string methodName) => EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.method == methodName);
-        public bool IsInvoking() => EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this));
-        public bool IsInvoking(string methodName) => EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this) && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -223,36 +213,10 @@ namespace UnityEngine
         internal readonly float seconds = seconds;
     }
 
-    public sealed class WaitForSecondsRealtime(float time) : YieldInstruction
-    {
-        public float waitTime { get; set; } = time;
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public sealed class WaitUntil(Func<bool> predicate) : CustomYieldInstruction
-    {
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile(Func<bool> predicate) : CustomYieldInstruction
-    {
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
 
         internal void Finish()
         {

@@ -1,47 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.Events): not the real engine.
-using System;
-using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-    public abstract class UnityEventBase
-    {
-        protected readonly List<Delegate> calls = new List<Delegate>();
-        public void RemoveAllListeners() => calls.Clear();
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in calls.ToArray())
-            {
-                call();
-            }
-        }
-    }
-
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in calls.ToArray())
-            {
-                call(arg0);
-            }
-        }
-    }
 }
 
 namespace UnityEngine.UI
@@ -88,11 +48,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class Outline : Behaviour

@@ -226,12 +226,12 @@ public class BallController : MonoBehaviour
         if (other.CompareTag("Obstacles") && !dontDie)
         {
             other.gameObject.SetActive(false);
-            // Colliders are turned off at once so the same crash cannot fire again before the
-            // track pauses; OnCompleteReplay or a revive turns them back on.
-            ballBoxCollider.enabled = false;
-            ballSphereCollider.enabled = false;
             if (!SingletonMono<MainGameManager>.instance.isNoDie)
             {
+                // Colliders are turned off at once so the same crash cannot fire again before the
+                // track pauses; OnCompleteReplay or a revive turns them back on.
+                ballBoxCollider.enabled = false;
+                ballSphereCollider.enabled = false;
                 mainCamera.transform.DOShakePosition(0.8f, 2, 20).Play();
                 SingletonMono<SoundPalette>.Instance.PlaySoundEffect(SoundPalette.SOUND_EFFECT.EXPLOSION);
                 deadFx.SetActive(false);
@@ -593,8 +593,8 @@ public class BallController : MonoBehaviour
                 {"Value",retryCountTutorial}
             }, ANALYTIC_MODULE.ALL);
 
-        // If no retry happened, retryCountTutorial is 0 and this divides by zero.
-        int avg = Mathf.RoundToInt(totalScoreTutorial / retryCountTutorial);
+        // With no retry the average is 0.
+        int avg = retryCountTutorial > 0 ? Mathf.RoundToInt(totalScoreTutorial / retryCountTutorial) : 0;
         SingletonMono<AnalycticService>.Instance.LogEvent("Tutorial_avgscore", new System.Collections.Generic.Dictionary<string, object>()
             {
                 {"Value", avg}
@@ -624,7 +624,7 @@ public class BallController : MonoBehaviour
 
         // Guards the ratio, which divides diamonds by score; e.g. 3 diamonds over a score of 12 is
         // logged as "0.3".
-        if (GamePlayDataCtrl.Instance.score > 0 || GamePlayDataCtrl.Instance.diamondCount > 0)
+        if (GamePlayDataCtrl.Instance.score > 0)
         {
             float diaPerObs = (GamePlayDataCtrl.Instance.diamondCount * 1f) / (GamePlayDataCtrl.Instance.score);
             SingletonMono<AnalycticService>.Instance.LogEvent("DiamondPersObs", new System.Collections.Generic.Dictionary<string, object>()

@@ -15,8 +15,7 @@ public class BallItem : MonoBehaviour
     public BallItem CreateGlowEffect()
     {
         if (glowEffectPrefab == null) return null;
-        var child = transform.GetChild(0);
-        var parent = child ?? transform;
+        var parent = transform.childCount > 0 ? transform.GetChild(0) : transform;
         var effectGO = Instantiate(glowEffectPrefab,parent);
         
         effectGO.SetActive(true);

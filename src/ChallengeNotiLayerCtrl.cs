@@ -79,10 +79,11 @@ public class ChallengeNotiLayerCtrl : MonoBehaviour {
 		if (!isCanHide) {
 			return;
 		}
+		isCanHide = false;
 		SoundPalette.Instance.PlaySoundEffect (SoundPalette.SOUND_EFFECT.POPUP_CLOSE);
 		DOTween.Sequence ()
 			.Append (content.DOScaleY (0f, 0.25f).SetEase (Ease.OutQuart))
-			.Append (background.DOFade (1f, 0.15f))
+			.Append (background.DOFade (0f, 0.15f))
 			.OnComplete (() => {
 				gameObject.SetActive (false);
 				challengeCompleteObj.localPosition = new Vector3 (-506f, 0f, 0f);

@@ -24,7 +24,8 @@ public class GachaManager : Singleton<GachaManager>
         });
         for (int i = 0; i < 100; i++)
         {
-            Debug.Log($"{i}. GACHA RESULT INDEX" + GetResultGacha(weight) + " VALUE " + weight[GetResultGacha(weight)]);
+            int index = GetResultGacha(weight);
+            Debug.Log($"{i}. GACHA RESULT INDEX" + index + " VALUE " + weight[index]);
         }
     }
     public int GetResultGacha(List<int> weightList)

@@ -83,6 +83,7 @@ public class GiftOfferCtrl : MonoBehaviour
     private void ShowCountDown()
     {
         isCanClaim = false;
+        StopAllCoroutines();
         StartCoroutine(IEShowCountDown());    
     }
 
@@ -145,6 +146,7 @@ public class GiftOfferCtrl : MonoBehaviour
     {
         if (isCanClaim)
         {
+            isCanClaim = false;
             Hide();
             var giftItemData = ConfigManager.Instance.configGiftData.GetGiftItemByIndex(currentGiftIndex);
             PlayerDataService.Instance.AddDiamond(giftItemData.diamondReward, true);

@@ -531,7 +531,7 @@ public class InfiniteTrack : MonoBehaviour
         percent.text = (currentObstascle + 1).ToString();
         // The label rotation is reset because a pooled object may still carry the 180 degree turn
         // from earlier use.
-        percent.transform.rotation = new Quaternion();
+        percent.transform.localRotation = Quaternion.identity;
         obtascle.name = "Obstacles " + currentObstascle.ToString();
         if (!listObstasclePos[currentObstascle].isRightSide)
         {
@@ -732,11 +732,13 @@ public class InfiniteTrack : MonoBehaviour
         ResetGamePlay(isNeedResetScore, callback);
     }
 
+    private Coroutine resetGamePlayCoroutine;
+
     public void ResetGamePlay(bool isNeedResetScore = false, System.Action callback = null)
     {
-        // StopCoroutine is given a new iterator, so it does not stop a reset already running.
-        StopCoroutine(IEResetGamePlay(isNeedResetScore, callback));
-        StartCoroutine(IEResetGamePlay(isNeedResetScore, callback));
+        // A reset already running is stopped, so only the new one rebuilds and starts the song.
+        if (resetGamePlayCoroutine != null) StopCoroutine(resetGamePlayCoroutine);
+        resetGamePlayCoroutine = StartCoroutine(IEResetGamePlay(isNeedResetScore, callback));
     }
 
     IEnumerator IEResetGamePlay(bool isNeedResetScore = false, System.Action callback = null)
@@ -756,12 +758,7 @@ public class InfiniteTrack : MonoBehaviour
         //Reset controller
         Controller.Position = Controller.InitialPosition;
 
-        if (!isNeedResetScore)
-        {
-            // Positions are rebuilt only when the score is kept. A reset that also resets the
-            // score leaves the current objects where they are.
-            RePositionObstacle(MainGameManager.Instance.mainGameConfigs.MIN_NOTE_SYNC, MainGameManager.Instance.mainGameConfigs.OBSTACLE_DISTANCE);
-        }
+        RePositionObstacle(MainGameManager.Instance.mainGameConfigs.MIN_NOTE_SYNC, MainGameManager.Instance.mainGameConfigs.OBSTACLE_DISTANCE);
 
         //Continue controller
         Controller.Play();
@@ -1087,6 +1084,8 @@ public class InfiniteTrack : MonoBehaviour
         return false;
     }
 
+    private static readonly System.Random randomF = new System.Random();
+
     void addTrackCP()
     {
         // Each new point turns the running direction by a random angle of up to the set curvation
@@ -1108,8 +1107,6 @@ public class InfiniteTrack : MonoBehaviour
 
         //Track rotate
         float p = 3f * songItem.rotateScale;
-
-        var randomF = new System.Random();
 
         // Roll is only tilted with the chance given by rotateFrequency, scaled by 3 times
         // rotateScale. Otherwise it copies the previous point's rotation.

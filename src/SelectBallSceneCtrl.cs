@@ -563,9 +563,8 @@ public class SelectBallSceneCtrl : MonoBehaviour
 
     public void ShowEffectGetBall()
     {
-        // Returns early when the outline is inactive, so the SetActive(true) below only runs on an
-        // object that is already active.
-        if (!outLineGetNewBall.gameObject.activeInHierarchy)
+        // Returns early while the effect is already showing; otherwise the outline is activated.
+        if (outLineGetNewBall.gameObject.activeInHierarchy)
         {
             return;
         }

@@ -91,9 +91,10 @@ public class SelectSongSceneCtrl : SingletonMono<SelectSongSceneCtrl>
     /// </summary>
     void TimeCountDown(float timer)
     {
+        // Rounded to whole seconds first, so 119.6s shows "2:0".
+        timer = Mathf.RoundToInt(timer);
         float min = Mathf.Floor(timer / 60);
-        // Rounding can give 60: 119.6s shows "1:60".
-        float sec = Mathf.RoundToInt(timer % 60);
+        float sec = timer % 60;
         timeGiftText.text = string.Format("{0}:{1}", min, sec);
     }
 

@@ -65,6 +65,11 @@ public class GameplayTests : GameTest
         Assert.Contains("Number: 11", screen);
         Assert.DoesNotContain("Number: 1\n", screen);
         Assert.Equal(20, Find<InfiniteTrack>().obstaclesHolder.Cast<Transform>().Count(c => c.gameObject.activeSelf));
+
+        // A replay that resets the score places the obstacles from the first again.
+        screen = Run("click InfiniteTrack.ReplayGamePlay true", "wait 1", "screen");
+        Assert.Equal((1, 0), (BallLastScan.Instance.ObstaclePassed, Data.score));
+        Assert.Contains("Number: 1\n", screen);
     }
 
     [Fact]
@@ -150,6 +155,21 @@ public class GameplayTests : GameTest
         var screen = Run("wait 0.2", "screen");
         Assert.Contains("EndlessModeTitle: Endless Mode 1", screen);
         Assert.Equal(25f, Find<CurvyController>().Speed, 3);
+
+        // A replay asked for while the endless reset still runs replaces it: the song plays once.
+        Run("net off", "hit obstacle", "click GameOverCtrl.OnReplay", "net on", "wait 3");
+        Assert.Equal(1, Object.FindObjectsOfType<AudioSource>(true).Count(s => s.isPlaying && s.clip == Find<InfiniteTrack>()._currentSong));
+    }
+
+    [Fact]
+    public void ABallModelWithoutChildrenTakesTheGlowItself()
+    {
+        Run("load Gameplay");
+        var glow = typeof(BallItem).GetField("glowEffectPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var ball = new GameObject("Bare").AddComponent<BallItem>();
+        glow.SetValue(ball, glow.GetValue(Find<BallController>().ballModels[0].GetComponent<BallItem>()));
+        Assert.Same(ball, ball.CreateGlowEffect());
+        Assert.NotNull(ball.transform.GetChild(0).GetComponent<ParticleSystem>());
     }
 
     [Fact]

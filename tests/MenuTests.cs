@@ -123,7 +123,7 @@ public class MenuTests : GameTest
         Assert.Contains("ChallengeNotiLayer", Open(screen));
         Assert.Equal(0, Player.exp);
 
-        screen = Run("wait 5", "click ChallengeNotiLayerCtrl.Hide", "wait 1", "screen");
+        screen = Run("wait 5", "click ChallengeNotiLayerCtrl.Hide", "click ChallengeNotiLayerCtrl.Hide", "wait 1", "screen");
         Assert.DoesNotContain("ChallengeNotiLayer", Open(screen));
         Assert.Equal(100, Player.exp);
         Assert.Equal(2, Player.level);

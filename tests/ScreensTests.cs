@@ -92,6 +92,9 @@ public class ScreensTests : GameTest
         Run("wait 1.1");
         Assert.False(effect.isPlaying);
         Assert.Null(ctrl.GetComponentInChildren<Outline>());
+        Run("click SelectBallSceneCtrl.ShowEffectGetBall");
+        Assert.True(effect.isPlaying);
+        Assert.NotNull(ctrl.GetComponentInChildren<Outline>());
     }
 
     [Fact]
@@ -118,7 +121,7 @@ public class ScreensTests : GameTest
         Assert.Contains("lbCountDown: Claim +20", screen);
         Assert.Contains("GiftAnim", screen);
 
-        screen = Run("click SelectSongSceneCtrl.OnGiftClicked", "wait 1", "screen");
+        screen = Run("click SelectSongSceneCtrl.OnGiftClicked", "click SelectSongSceneCtrl.OnGiftClicked", "wait 1", "screen");
         Assert.Equal(20, Player.diamond);
         Assert.Contains("timeGiftText: 00:00", screen);
         Assert.DoesNotContain("GiftOffer", screen);

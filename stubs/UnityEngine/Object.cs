@@ -189,6 +189,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(c => ReferenceEquals(c.owner, this) && c.routine == routine);
         public void StopCoroutine(Coroutine routine) => EngineHost.StopCoroutines(c => c == routine);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(c => ReferenceEquals(c.owner, this));
         public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, 0f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
         public static void print(object message) => Debug.Log(message);

@@ -12,7 +12,9 @@ public class GameplayTests : GameTest
 
     static string Scene => SceneManager.GetActiveScene().name;
 
-    static bool MusicPlays => Object.FindObjectsOfType<AudioSource>(true).Any(s => s.isPlaying && s.clip == Find<InfiniteTrack>()._currentSong);
+    static int SongsPlaying => Object.FindObjectsOfType<AudioSource>(true).Count(s => s.isPlaying && s.clip == Find<InfiniteTrack>()._currentSong);
+
+    static bool MusicPlays => SongsPlaying > 0;
 
     string Returning(params string[] lines)
     {
@@ -158,7 +160,7 @@ public class GameplayTests : GameTest
 
         // A replay asked for while the endless reset still runs replaces it: the song plays once.
         Run("net off", "hit obstacle", "click GameOverCtrl.OnReplay", "net on", "wait 3");
-        Assert.Equal(1, Object.FindObjectsOfType<AudioSource>(true).Count(s => s.isPlaying && s.clip == Find<InfiniteTrack>()._currentSong));
+        Assert.Equal(1, SongsPlaying);
     }
 
     [Fact]

@@ -33,18 +33,15 @@ public class GameView : MonoBehaviour
 
 	public void OnTouchPauseButton()
 	{
-		bool activeInHierarchy = pauseLayer.gameObject.activeInHierarchy;
-		if (!activeInHierarchy)
+		if (!pauseLayer.gameObject.activeInHierarchy)
 		{
-			bool flag = !infinityTrack.IsAbletoPause();
-			if (flag)
+			if (!infinityTrack.IsAbletoPause())
 			{
 				ShowCanNotBackAtThisTimeText();
 			}
 			else
 			{
-				bool flag2 = infinityTrack.PauseGame();
-				if (flag2)
+				if (infinityTrack.PauseGame())
 				{
 					// Play resumes only when the pause layer is dismissed.
 					pauseLayer.Show(null, delegate
@@ -67,13 +64,12 @@ public class GameView : MonoBehaviour
 		{
 			cannotBackGroup.gameObject.SetActive(false);
 		})
-			.Play<Tweener>();
+			.Play();
 	}
 
 	private void OnApplicationPause(bool isPause)
 	{
-		bool flag = !isPause;
-		if (flag)
+		if (!isPause)
 		{
 			// Returning from the background routes through the pause button, so it does nothing if
 			// the pause menu is already open and shows the notice when pausing isn't allowed.
@@ -85,8 +81,7 @@ public class GameView : MonoBehaviour
 	{
 		// Unity's overloaded bool conversion also treats a destroyed layer as missing; the
 		// reference is returned either way.
-		bool flag = messageLayer;
-		if (flag)
+		if (messageLayer)
 		{
 			messageLayer.Init(errorID, dismissCallback);
 			messageLayer.Show();

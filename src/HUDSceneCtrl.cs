@@ -191,16 +191,16 @@ public class HUDSceneCtrl : SingletonMono<HUDSceneCtrl>
         // The difference in ticks is divided by 10000 because one tick is 100 ns. This gives the
         // time since the last reward in milliseconds.
         totalMiliseconds = (now.Ticks - lastSpinTicks) / 10000;
-        // Despite its name, this value is in seconds: one day minus the time elapsed. Below 0,
-        // more than 24 h have passed and a reward is due. Below -86400, more than 48 h have passed
-        // and the streak goes back to reward 0.
-        float miliseconds = (1000f * 60f * 60f * 24f - totalMiliseconds) / 1000f;
-        if (miliseconds < -86400)
+        // Seconds left of one day since the last reward. Below 0, more than 24 h have passed and a
+        // reward is due. Below -86400, more than 48 h have passed and the streak goes back to
+        // reward 0.
+        float secondsLeft = (1000f * 60f * 60f * 24f - totalMiliseconds) / 1000f;
+        if (secondsLeft < -86400)
         {
             Singleton<PlayerDataService>.Instance.SetCurrentDailyReward(0);
             ShowDailyRewardPopup();
         }
-        else if (miliseconds < 0)
+        else if (secondsLeft < 0)
         {
             ShowDailyRewardPopup();
         }
@@ -223,7 +223,7 @@ public class HUDSceneCtrl : SingletonMono<HUDSceneCtrl>
     {
         // This permission request shows at most once per session through IsShowPermissionRequest.
         // It is also skipped once the "PERMISSION_REQUEST" key is nonzero.
-        if (PlayerPrefs.GetInt("PERMISSION_REQUEST", 0) == 0 && !MainGameManager.Instance.IsShowPermissionRequest && !AndroidPermissionsManager.IsPermissionGranted("android.permission.READ_EXTERNAL_STORAGE"))
+        if (PlayerPrefs.GetInt(GameConst.PERMISSION_REQUEST, 0) == 0 && !MainGameManager.Instance.IsShowPermissionRequest && !AndroidPermissionsManager.IsPermissionGranted(GameConst.STORAGE_PERMISSION))
         {
             permissionAndroidLayerCtrl.ShowRequestPermission(callback);
             MainGameManager.Instance.IsShowPermissionRequest = true;
@@ -391,7 +391,7 @@ public class HUDSceneCtrl : SingletonMono<HUDSceneCtrl>
     {
         // The prompt shows every RateUs games, and never when no games have been played. A RateUs
         // of 0 would cause a divide-by-zero in the modulo.
-        bool hasToRateNow = Singleton<PlayerDataService>.Instance.GetPlayerData().gameData.totalGamePlay % MainGameManager.Instance.mainGameConfigs.RateUs == 0 ? true : false;
+        bool hasToRateNow = Singleton<PlayerDataService>.Instance.GetPlayerData().gameData.totalGamePlay % MainGameManager.Instance.mainGameConfigs.RateUs == 0;
         if (hasToRateNow && Singleton<PlayerDataService>.Instance.GetPlayerData().gameData.totalGamePlay != 0)
         {
             rateUsLayerCtrl.gameObject.SetActive(true);

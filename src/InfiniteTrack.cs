@@ -851,7 +851,7 @@ public class InfiniteTrack : MonoBehaviour
             // straight along +Z before random turns begin.
             if (i < 6)
             {
-                addStrangeTrackCP();
+                addStraightTrackCP();
             }
             else
             {
@@ -1003,16 +1003,16 @@ public class InfiniteTrack : MonoBehaviour
         inputPath.StartCP = TrackSpline.ControlPoints[startCP];
         inputPath.EndCP = TrackSpline.ControlPoints[endCP];
 
-        var densityMap = gen.FindModules<BuildVolumeMesh>(false)[0];
+        var volumeMesh = gen.FindModules<BuildVolumeMesh>(false)[0];
         // V offset continues from where the previous section ended, modulo 1, so the road texture
         // runs on without a seam between sections.
-        densityMap.MaterialSetttings[0].UVOffset.y = lastSectionEndV % 1;
+        volumeMesh.MaterialSetttings[0].UVOffset.y = lastSectionEndV % 1;
 
         timeCG.Start();
         gen.Refresh(false);//Render Road model
         timeCG.Stop();
 
-        CGVMesh dat = densityMap.OutVMesh.GetData<CGVMesh>();
+        CGVMesh dat = volumeMesh.OutVMesh.GetData<CGVMesh>();
 
         // Remembers the last V coordinate for the next section, which makes sections depend on the
         // order they are refreshed in.
@@ -1120,7 +1120,7 @@ public class InfiniteTrack : MonoBehaviour
         }
     }
 
-    void addStrangeTrackCP()
+    void addStraightTrackCP()
     {
         float CurvationX = 0f;
         float CurvationY = 0f;

@@ -111,7 +111,7 @@ public class SelectBallSceneCtrl : MonoBehaviour
     }
 
     void OnUpdateLocalization() {
-        // Uses the string id stored by the last GetTextValueByBallId call, so the type label
+        // Uses the string id stored by the last GetTextValueByBallType call, so the type label
         // follows a language change without looking the ball up again.
         lbBallViewType.text = $"{SingletonMono<CyraraLocalization>.Instance.GetString(stringIdBallType)}";
         lbBallViewType.font = SingletonMono<CyraraLocalization>.Instance.currentFont;
@@ -196,9 +196,8 @@ public class SelectBallSceneCtrl : MonoBehaviour
 
         if (currentBallModelId != data.id)
         {
-            // GetTextValueByBallId receives the ball type (0..4), not the ball id, and records the
-            // matching string id for OnUpdateLocalization.
-            lbBallViewType.text = GetTextValueByBallId(data.type);
+            // GetTextValueByBallType records the matching string id for OnUpdateLocalization.
+            lbBallViewType.text = GetTextValueByBallType(data.type);
             ShowBallModel(data.id);
             ChangeNameBallColor(data.type);
         }
@@ -279,11 +278,11 @@ public class SelectBallSceneCtrl : MonoBehaviour
         currentBallModelId = ballId;
     }
 
-    private string GetTextValueByBallId(int ballId)
+    private string GetTextValueByBallType(int ballType)
     {
         string txtValue = string.Empty;
         // Any type outside 0..4 returns an empty string and leaves stringIdBallType unchanged.
-        switch (ballId)
+        switch (ballType)
         {
             case 0:
                 stringIdBallType = 309;

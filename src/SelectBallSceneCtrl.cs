@@ -268,7 +268,7 @@ public class SelectBallSceneCtrl : MonoBehaviour
         int ballModelId = Singleton<ConfigManager>.Instance.configBallData.GetBallDataByID(ballId).ballModelId;
         print("BALL MODEL " + ballModelId);
 
-        GameObject ballObj = Instantiate(ballBallModelPrefabs[ballModelId - 1], ballContainer, false) as GameObject;
+        GameObject ballObj = Instantiate(ballBallModelPrefabs[ballModelId - 1], ballContainer, false);
         ballObj.transform.localPosition = Vector3.zero;
         // Uniform scale of 120 to match the UI container's units.
         ballObj.transform.localScale = new Vector3(120, 120, 120);
